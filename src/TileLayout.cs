@@ -1,0 +1,11 @@
+namespace PuzzleGame
+{
+    /// <summary>
+    /// ColumnsToRows is the default value because it is zero.
+    /// </summary>
+    public enum TileLayout
+    {
+        ColumnsToRows,
+        RowsToColumns
+    }
+}
