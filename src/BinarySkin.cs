@@ -42,7 +42,7 @@ namespace PuzzleGame
 
         public BinarySkin(Game game) : base(game, DefaultBoardOffset.X, DefaultBoardOffset.Y, FrameSize, FrameSize)
         {
-            this.EnabledChanged += new EventHandler(BinarySkin_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(BinarySkin_EnabledChanged);
 
             frameClock = new Clock(game, TimeSpan.FromMilliseconds(150));
             bitClock = new Clock(game, TimeSpan.FromMilliseconds(100));

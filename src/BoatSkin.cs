@@ -47,7 +47,7 @@ namespace PuzzleGame
         /// </summary>
         public BoatSkin(Game game) : base(game, 150, 125, 50, 50)
         {
-            this.EnabledChanged += new EventHandler(this.BoatSkin_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(this.BoatSkin_EnabledChanged);
 
             AnimClock = new Clock(game, TileAnimTime);
             Game.Components.Add(AnimClock);
@@ -57,7 +57,7 @@ namespace PuzzleGame
         {
             // Runs a second time on top of the constructor's subscription, so the handler fires
             // twice, setting the same value each time.
-            this.EnabledChanged += new EventHandler(this.BoatSkin_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(this.BoatSkin_EnabledChanged);
             
             if (background == null)
                 background = Game.Content.Load<Texture2D>("BoatSkin/background_sky");

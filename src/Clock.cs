@@ -1,15 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using Microsoft.Xna.Framework;
 
 namespace PuzzleGame
 {
-    public enum ClockType
-    {
-        GameTime,
-        RealTime
-    }
-
     /// <summary>
     /// Fixed-interval ticker. Elapsed time adds up in Update, and each Check uses up one interval.
     /// </summary>
@@ -34,6 +29,7 @@ namespace PuzzleGame
 
         private TimeSpan clock;
         private ClockType type;
+        private Stopwatch realTime = Stopwatch.StartNew();
 
         /// <summary>
         /// Check to see if one tick has passed. If so, one tick passed will
@@ -63,11 +59,13 @@ namespace PuzzleGame
         public override void Update(GameTime gameTime) {
             // Time is only added while this component is enabled and being updated, so a disabled
             // clock does not fall behind and then fire a burst of ticks.
-            clock += (type == ClockType.GameTime ? gameTime.ElapsedGameTime : gameTime.ElapsedRealTime);
+            clock += (type == ClockType.GameTime ? gameTime.ElapsedGameTime : realTime.Elapsed);
+            realTime.Restart();
             base.Update(gameTime);
         }
 
         protected override void OnEnabledChanged(object sender, EventArgs args) {
+            realTime.Restart();
             base.OnEnabledChanged(sender, args);
         }
     }

@@ -43,7 +43,7 @@ namespace PuzzleGame
 
         public PGame(Game game, bool generatePieces): base(game)
         {
-            this.EnabledChanged += new EventHandler(PGame_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(PGame_EnabledChanged);
             // The assignment inside the condition records the flag and spawns the first piece in
             // one step.
             if (piecesEnabled = generatePieces) generateNewPiece();

@@ -74,7 +74,7 @@ namespace PuzzleGame
             // Changing this from the default raises OnUpdateOrderChanged, which puts pGame at 4
             // and the skins at 6.
             UpdateOrder = 5;
-            EnabledChanged += new EventHandler(PGameManager_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(PGameManager_EnabledChanged);
 
             GameOver += new EventHandler(PGameManager_GameOver);
         }

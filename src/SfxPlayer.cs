@@ -117,7 +117,9 @@ namespace PuzzleGame
         {
             try
             {
-                SoundEffectInstance sndInst = sfx[name].Play(1, pitch, 0, false);
+                SoundEffectInstance sndInst = sfx[name].CreateInstance();
+                sndInst.Pitch = pitch;
+                sndInst.Play();
                 // Each instance is kept until DisposeEffects removes it once it has stopped.
                 effects.Add(sndInst);   //If left uncleaned, XNA freaks out and crashes
             }

@@ -47,7 +47,7 @@ namespace PuzzleGame
         public static readonly string Tex_Background = "background";
         public static readonly string Tex_Block = "block{0}";
 
-        private static readonly string DefaultContentDir = "screenitems/";
+        private static readonly string DefaultContentDir = "ScreenItems/";
         private static readonly string ScoreBgFile = "scoreboard";
         private static readonly string NumFontFile = "scoreboardfont";
         private static readonly Vector2 ScoreFontSize = new Vector2(25, 50);
@@ -76,7 +76,7 @@ namespace PuzzleGame
 
         
         public Skin(Game game, int boardOffsetX, int boardOffsetY, int blocksizeX, int blocksizeY) : base(game) {
-            EnabledChanged += new EventHandler(Skin_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(Skin_EnabledChanged);
             BoardOffset = new Vector2(boardOffsetX, boardOffsetY);
             BlockSize = new Vector2(blocksizeX, blocksizeY);
         }

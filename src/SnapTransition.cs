@@ -44,7 +44,7 @@ namespace PuzzleGame
         private SnapTransition(Game game)
             : base(game)
         {
-            EnabledChanged += new EventHandler(SnapTransition_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(SnapTransition_EnabledChanged);
         }
 
         void SnapTransition_EnabledChanged(object sender, EventArgs e)

@@ -40,7 +40,7 @@ namespace PuzzleGame
             clock = new Clock(game, tickTime);
             game.Components.Add(clock);
             if (spb == null) spb = new SpriteBatch(Game.GraphicsDevice);
-            this.EnabledChanged += new EventHandler(SpecEffect_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(SpecEffect_EnabledChanged);
         }
 
         /// <summary>

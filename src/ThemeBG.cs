@@ -28,7 +28,7 @@ namespace PuzzleGame
             // disabling this component also disables the clock.
             frameClock = new Clock(game, SparkAnimTime);
             game.Components.Add(frameClock);
-            EnabledChanged += new EventHandler(ThemeBG_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(ThemeBG_EnabledChanged);
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace PuzzleGame
                 resetCloud(i);
             }
 
-            EnabledChanged += new EventHandler(TreeSkin_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(TreeSkin_EnabledChanged);
         }
 
         void TreeSkin_EnabledChanged(object sender, EventArgs e)
@@ -90,8 +90,8 @@ namespace PuzzleGame
         /// </summary>
         private void resetCloud(int index)
         {
-            float speed = Random.Next(128, 350);
-            Vector2 pos = new Vector2(Random.Next(-1200, -600), Random.Next(-150, 0));
+            float speed = PuzzleGame.Random.Next(128, 350);
+            Vector2 pos = new Vector2(PuzzleGame.Random.Next(-1200, -600), PuzzleGame.Random.Next(-150, 0));
             ObjectCloudLocation[index] = pos;
             ObjectCloudSpeed[index] = speed;
         }
@@ -243,7 +243,7 @@ namespace PuzzleGame
 
                 // A cloud is only recycled once its left edge is past the right side of the
                 // screen, so it leaves fully before it reappears on the left.
-                if (ObjectCloudLocation[i].X > Resolution.X)
+                if (ObjectCloudLocation[i].X > PuzzleGame.Resolution.X)
                 {
                     resetCloud(i);
                 }

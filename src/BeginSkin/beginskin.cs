@@ -78,8 +78,8 @@ namespace PuzzleGame.BeginSkin
         {
             // Handlers are added here, not in the constructor, so they fire only once content has
             // been loaded.
-            this.EnabledChanged += new EventHandler(BeginSkin_EnabledChanged);
-            this.DrawOrderChanged += new EventHandler(BeginSkin_DrawOrderChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(BeginSkin_EnabledChanged);
+            this.DrawOrderChanged += new EventHandler<EventArgs>(BeginSkin_DrawOrderChanged);
 
             if (BeginSkin.playField == null)
                 BeginSkin.playField = Game.Content.Load<Texture2D>("BeginSkin/beginskinbg");

@@ -17,7 +17,7 @@ namespace PuzzleGame.CrayonSkin
             clock = new Clock(game, frameTime);
             game.Components.Add(clock);
 
-            EnabledChanged += new EventHandler(CrayonSkin_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(CrayonSkin_EnabledChanged);
         }
 
         void CrayonSkin_EnabledChanged(object sender, EventArgs e)

@@ -16,7 +16,7 @@ namespace PuzzleGame.StateManagement
     {
         public GameState(DrawableGameComponent component) {
             comp = component;
-            comp.EnabledChanged += new EventHandler(comp_EnabledChanged);
+            comp.EnabledChanged += new EventHandler<EventArgs>(comp_EnabledChanged);
             // A component that is already registered keeps its current Enabled value. Only a newly
             // added one starts disabled, so it stays hidden until StateBegin.
             if(!PuzzleGame.GameInstance.Components.Contains(comp)) {

@@ -40,7 +40,7 @@ namespace PuzzleGame.StateManagement
             public HSDisplay(Game game)
                 : base(game)
             {
-                this.EnabledChanged += new EventHandler(HSDisplay_EnabledChanged);
+                this.EnabledChanged += new EventHandler<EventArgs>(HSDisplay_EnabledChanged);
             }
 
             private void HSDisplay_EnabledChanged(object sender, EventArgs e)

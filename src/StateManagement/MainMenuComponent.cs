@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Input;
 
 namespace PuzzleGame.StateManagement
 {
-    public delegate void MenuOptionChosenEventHandler(object sender, string chosenOption);
-
     public class MainMenuComponent : DrawableGameComponent
     {
         #region Properties and Initialization

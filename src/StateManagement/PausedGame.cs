@@ -43,7 +43,7 @@ namespace PuzzleGame.StateManagement
                 game.Components.Add(upClock);
                 game.Components.Add(downClock);
 
-                this.EnabledChanged += new EventHandler(PauseComponent_EnabledChanged);
+                this.EnabledChanged += new EventHandler<EventArgs>(PauseComponent_EnabledChanged);
             }
             protected override void LoadContent()
             {

@@ -20,7 +20,7 @@ namespace PuzzleGame.StateManagement
             ((PGameManager)this.Component).PauseGame += new EventHandler(this.PlayState_PauseGame);
             // Losing window focus raises the same handler, so the game pauses when it is
             // deactivated.
-            PuzzleGame.GameInstance.Deactivated += new EventHandler(PlayState_PauseGame);
+            PuzzleGame.GameInstance.Deactivated += new EventHandler<EventArgs>(PlayState_PauseGame);
             ((PGameManager)this.Component).TrialEnded += new EventHandler(PlayState_TrialEnded);
         }
 

@@ -35,7 +35,7 @@ namespace PuzzleGame.StateManagement
 
         public TitleComponent(Game game) : base(game)
         {
-            EnabledChanged += new EventHandler(TitleComponent_EnabledChanged);
+            EnabledChanged += new EventHandler<EventArgs>(TitleComponent_EnabledChanged);
         }
 
         void TitleComponent_EnabledChanged(object sender, EventArgs e)

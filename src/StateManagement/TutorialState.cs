@@ -77,7 +77,7 @@ namespace PuzzleGame.StateManagement
         public Tutorial(Game game) : base(game)
         {
             clock = new Clock(game, FrameTime);
-            this.EnabledChanged += new EventHandler(Tutorial_EnabledChanged);
+            this.EnabledChanged += new EventHandler<EventArgs>(Tutorial_EnabledChanged);
             base.Game.Components.Add(clock);
         }
 
