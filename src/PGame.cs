@@ -99,6 +99,7 @@ namespace PuzzleGame
         public override void Update(GameTime gameTime)
         {
             updateGravity(gameTime.ElapsedGameTime);
+            updateUserMovement(gameTime);
 
             if (mainClock.Check())
             {

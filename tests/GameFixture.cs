@@ -66,6 +66,8 @@ namespace PuzzleGame.Tests
             }
         }
 
+        public TimeSpan Now { get { return total; } }
+
         public void Wait(TimeSpan time)
         {
             Frames((int)Math.Ceiling(time.TotalMilliseconds / FrameTime.TotalMilliseconds));
