@@ -23,6 +23,7 @@ namespace PuzzleGame.Tests
 
         public readonly PuzzleGame Game;
         public readonly string ContainerPath;
+        private readonly string dataHome;
         public readonly string StateAtStart;
         public readonly HighScore[] ScoresAtStart;
         private readonly object platform;
@@ -31,7 +32,7 @@ namespace PuzzleGame.Tests
 
         public GameFixture()
         {
-            string dataHome = Path.Combine(Path.GetTempPath(), "puzzlegame-tests-" + Guid.NewGuid());
+            dataHome = Path.Combine(Path.GetTempPath(), "puzzlegame-tests-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             ContainerPath = Path.Combine(dataHome, "StorageDevice", "Oh Snap!");
             Directory.CreateDirectory(ContainerPath);
@@ -52,6 +53,7 @@ namespace PuzzleGame.Tests
         public void Dispose()
         {
             Game.Dispose();
+            Directory.Delete(dataHome, true);
         }
 
         public void Frames(int count)
