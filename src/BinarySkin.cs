@@ -94,7 +94,8 @@ namespace PuzzleGame
         {
             for (int x = 0; x < piece.Height; x++)
                 for (int y = 0; y < piece.Width; y++)
-                    DrawSquareAtLocation(spb, new Point(pieceLoc.X + y, pieceLoc.Y + x), piece[y, x].Value);
+                    if (piece[y, x].Value >= 0)
+                        DrawSquareAtLocation(spb, new Point(pieceLoc.X + y, pieceLoc.Y + x), piece[y, x].Value);
         }
 
         public override void RenderBlocks(SpriteBatch spb, PBoard board)
@@ -115,8 +116,8 @@ namespace PuzzleGame
         {
             // The +19 and -6 pixel shifts line the 60-pixel frame up with the board art.
             var dest = new Rectangle((int)(boardLoc.X * BlockSize.X + BoardOffset.X + 19), (int)(boardLoc.Y * BlockSize.Y + BoardOffset.Y - 6), FrameSize, FrameSize);
-            // value indexes blockTex directly, so it must be 0 or 1; RenderBlocks skips negatives,
-            // RenderPiece does not.
+            // value indexes blockTex directly, so it must be 0 or 1; RenderBlocks and RenderPiece
+            // skip negatives.
             spb.Draw(blockTex[value], dest, srcRect, Color.White);
         }
 

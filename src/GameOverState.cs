@@ -56,6 +56,7 @@ namespace PuzzleGame
             readonly List<Point> colls = new List<Point>(4);
             readonly Int32 rank = -1;
             GamePadState state0, state1;
+            bool isUp = false;
 
             public GameOverComponent(Game game, PGameUpdate lastupdate)
                 : base(game)
@@ -94,18 +95,21 @@ namespace PuzzleGame
             }
             public override void Update(GameTime gameTime)
             {
-                // Keeps the previous pad state so a button counts only on release, so a press
-                // still held from gameplay does not skip this screen.
+                // Keeps the previous pad state so a button counts only on release, and counts none
+                // until A, B and Start have all been up, so a press still held from gameplay does
+                // not skip this screen.
                 state1 = state0;
                 state0 = GamePad.GetState(PGameInput.CurrentPlayer);
-                if ((state1.IsButtonDown(Buttons.A) && state0.IsButtonUp(Buttons.A))
+                if (isUp && ((state1.IsButtonDown(Buttons.A) && state0.IsButtonUp(Buttons.A))
                     || (state1.IsButtonDown(Buttons.B) && state0.IsButtonUp(Buttons.B))
-                    || (state1.IsButtonDown(Buttons.Start) && state0.IsButtonUp(Buttons.Start)))
+                    || (state1.IsButtonDown(Buttons.Start) && state0.IsButtonUp(Buttons.Start))))
                 {
                     // Finished fires on every qualifying release, and raising it with no
                     // subscriber throws.
                     Finished(this, new EventArgs());
                 }
+                if (state0.IsButtonUp(Buttons.A) && state0.IsButtonUp(Buttons.B) && state0.IsButtonUp(Buttons.Start))
+                    isUp = true;
                 base.Update(gameTime);
             }
             public override void Draw(GameTime gameTime)

@@ -77,6 +77,7 @@ namespace PuzzleGame
 
             drawClr.A = 255;
             fade = false;
+            holdClock.Reset();
 
             drawStr = text;
             holdClock.Enabled = true;

@@ -45,7 +45,7 @@ namespace PuzzleGame
             for (int i = 0; i < this.Width; i++)
             {
                 for (int j = 0; j < this.Height; j++)
-                    if (board[i, j].Exists) freeSpace++;
+                    if (!board[i, j].Exists) freeSpace++;
             }
 
             return freeSpace / (this.Width * this.Height);

@@ -137,7 +137,7 @@ namespace PuzzleGame
         {
             // Allows the game to exit
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed
-                || Keyboard.GetState().IsKeyDown(Keys.Enter))
+                || Keyboard.GetState().IsKeyDown(Keys.Escape))
                 this.Exit();
 
             // When control of the media player returns to the game after being held elsewhere, the

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -80,6 +81,18 @@ namespace PuzzleGame.Tests
             VirtualGamePad.SetButton(button, true);
             Frames(3);
             VirtualGamePad.SetButton(button, false);
+            Frames(3);
+        }
+
+        /// <summary>
+        /// One press of a key, put straight into MonoGame's list of keys held down.
+        /// </summary>
+        public void Key(Keys key)
+        {
+            var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            keys.Add(key);
+            Frames(3);
+            keys.Remove(key);
             Frames(3);
         }
 

@@ -115,19 +115,28 @@ namespace PuzzleGame.Tests
         [Fact]
         public void TheHighScoreScreenGoesBackToTheMenuOnAOrBOrStart()
         {
+            fx.ToMainMenu();
+            int components = fx.Game.Components.Count;
             foreach (Buttons button in new[] { Buttons.A, Buttons.B, Buttons.Start })
             {
                 fx.Choose(1);
                 Assert.Equal("HSDisplay", fx.State);
                 fx.Press(button);
                 Assert.Equal("MainMenuComponent", fx.State);
+                Assert.Equal(components, fx.Game.Components.Count);
             }
         }
 
         [Fact]
-        public void TheLastMenuOptionAndBackEndTheGame()
+        public void TheLastMenuOptionAndBackOrEscapeEndTheGameButEnterDoesNot()
         {
             fx.TakeExit();
+            fx.ToMainMenu();
+            fx.Key(Keys.Enter);
+            Assert.False(fx.TakeExit());
+            fx.Key(Keys.Escape);
+            Assert.True(fx.TakeExit());
+
             fx.Choose(3);
             Assert.True(fx.TakeExit());
             Assert.Null(fx.State);

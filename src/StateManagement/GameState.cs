@@ -10,7 +10,7 @@ namespace PuzzleGame.StateManagement
 {
     /// <summary>
     /// A screen state that wraps one drawable component. Starting or ending the state turns that
-    /// component on or off.
+    /// component on or off and puts it in or takes it out of the game's components.
     /// </summary>
     public abstract class GameState
     {
@@ -34,11 +34,14 @@ namespace PuzzleGame.StateManagement
         /// Call first when beginning this state.
         /// </summary>
         public virtual void StateBegin() {
+            if(!PuzzleGame.GameInstance.Components.Contains(comp))
+                PuzzleGame.GameInstance.Components.Add(comp);
             comp.Enabled = true;
         }
 
         public virtual void StateEnd() {
             comp.Enabled = false;
+            PuzzleGame.GameInstance.Components.Remove(comp);
         }
 
         private void comp_EnabledChanged(object sender, EventArgs e) {

@@ -67,6 +67,7 @@ namespace PuzzleGame.StateManagement
         void MainMenuComponent_EnabledChanged(object sender, EventArgs e)
         {
             selClock.Enabled = Enabled;
+            if (Enabled) Game.Components.Add(selClock); else Game.Components.Remove(selClock);
             background.Enabled = Enabled;
         }
         protected override void LoadContent()
@@ -210,8 +211,7 @@ namespace PuzzleGame.StateManagement
             public void Draw(SpriteBatch spb)
             { 
                 
-                try { spb.Draw(IsSelected ? sel : noSel, location, Color.White); }
-                catch { }
+                spb.Draw(IsSelected ? sel : noSel, location, Color.White);
             }
         }
     }

@@ -26,8 +26,8 @@ namespace PuzzleGame.StateManagement
             private static MainMenuComponent.MenuOption[] options = new MainMenuComponent.MenuOption[StrOpts.Length];
 
             /// <summary>
-            /// These clocks are static, so each new PauseComponent replaces them and adds another
-            /// pair to the game's components.
+            /// These clocks are static, so each new PauseComponent takes the previous pair out of the
+            /// game's components and adds its own.
             /// </summary>
             private static Clock upClock, downClock;
 
@@ -37,6 +37,8 @@ namespace PuzzleGame.StateManagement
             private int sel; private int Selected { get { return sel; } set { sel = value; if (sel < 0) sel = 1; if (sel > 1) sel = 0; } }
             public PauseComponent(Game game) : base(game) 
             {
+                game.Components.Remove(upClock);
+                game.Components.Remove(downClock);
                 upClock = new Clock(game, MainMenuComponent.SelWait);
                 downClock = new Clock(game, MainMenuComponent.SelWait);
 

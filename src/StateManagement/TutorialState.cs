@@ -76,6 +76,7 @@ namespace PuzzleGame.StateManagement
         #region Constructor
         public Tutorial(Game game) : base(game)
         {
+            game.Components.Remove(clock);
             clock = new Clock(game, FrameTime);
             this.EnabledChanged += new EventHandler<EventArgs>(Tutorial_EnabledChanged);
             base.Game.Components.Add(clock);
