@@ -47,7 +47,7 @@ namespace PuzzleGame
             frameClock = new Clock(game, TimeSpan.FromMilliseconds(150));
             bitClock = new Clock(game, TimeSpan.FromMilliseconds(100));
 
-            srcRect = new Rectangle(0, 0, 60, 60);
+            srcRect = new Rectangle(0, 0, FrameSize, FrameSize);
 
             game.Components.Add(frameClock);
             game.Components.Add(bitClock);

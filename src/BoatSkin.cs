@@ -42,10 +42,7 @@ namespace PuzzleGame
 
         Rectangle tileframe = new Rectangle(0, 0, TileSize, TileSize);
 
-        /// <summary>
-        /// These literals match BoardOffset (150, 125) and TileSize (50); change them together.
-        /// </summary>
-        public BoatSkin(Game game) : base(game, 150, 125, 50, 50)
+        public BoatSkin(Game game) : base(game, (int)BoardOffset.X, (int)BoardOffset.Y, TileSize, TileSize)
         {
             this.EnabledChanged += new EventHandler<EventArgs>(this.BoatSkin_EnabledChanged);
 

@@ -196,15 +196,15 @@ namespace PuzzleGame
             {
                 r.X = 0;
                 r.Width = PGame.BoardSize.X;
-                r.Height = 2;
-                r.Y = board.Gravity == CompassDirections.Up ? 0 : PGame.BoardSize.Y - 2;
+                r.Height = LevelUpClearRows;
+                r.Y = board.Gravity == CompassDirections.Up ? 0 : PGame.BoardSize.Y - LevelUpClearRows;
             }
             else
             {
                 r.Y = 0;
                 r.Height = PGame.BoardSize.Y;
-                r.Width = 2;
-                r.X = board.Gravity == CompassDirections.Left ? 0 : PGame.BoardSize.X - 2;
+                r.Width = LevelUpClearRows;
+                r.X = board.Gravity == CompassDirections.Left ? 0 : PGame.BoardSize.X - LevelUpClearRows;
             }
 
             return r;

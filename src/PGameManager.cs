@@ -49,10 +49,10 @@ namespace PuzzleGame
                 skins[3] = new TetSkin(game);
                 skins[4] = new CrayonSkin.CrayonSkin(game);
                 skins[5] = new BasicSkin(game, "BasicSkin",
-                    new Vector2(250, 100), Vector2.One * 50);
+                    Skin.DefaultBoardLocation, Skin.DefaultBlockSize);
                 skins[1] = new MinSkin.MinSkin(game);
                 skins[7] = new BasicSkin(game, "crabs",
-                    new Vector2(200, 100), Vector2.One * 50);
+                    new Vector2(200, 100), Skin.DefaultBlockSize);
                 skins[8] = new BoatSkin(game);
 
                 for(int i = 0; i < skins.Length; i++)

@@ -146,7 +146,7 @@ namespace PuzzleGame
                 RenderScore(spb, update.Score);
                 // The level is derived from the score: each 1,000,000 points adds one, so
                 // 2,500,000 gives level 3.
-                RenderLevel(spb, update.Score / 1000000 + 1);
+                RenderLevel(spb, update.Score / PGame.LevelUpScore + 1);
                 RenderGravity(spb, update.PGame.Gravity, update.PGame.GravityCharge);
                 RenderTimer(spb, 1);
                 RenderMultiplier(spb, update.PGame.Multiplier);

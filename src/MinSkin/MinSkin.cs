@@ -16,7 +16,7 @@ namespace PuzzleGame.MinSkin
         private static Texture2D dot;
 
         public MinSkin(Game game)
-            : base(game, "MinSkin", Vector2.One * 110, Vector2.One * 50)
+            : base(game, "MinSkin", Vector2.One * 110, Skin.DefaultBlockSize)
         {
         }
 
