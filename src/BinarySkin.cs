@@ -153,7 +153,7 @@ namespace PuzzleGame
         {
             for (int x = 0; x < bits.GetLength(0); x++)
                 for (int y = 0; y < bits.GetLength(1); y++)
-                    bits[x, y] = PuzzleGame.Random.NextDouble() < random ? false : true;
+                    bits[x, y] = PuzzleGame.Random.NextDouble() >= random;
 
             // Steps of .02 from 0 or 1 return to about .5 in roughly 25 bit ticks, about 2.5
             // seconds.

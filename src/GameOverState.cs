@@ -37,7 +37,7 @@ namespace PuzzleGame
         public override GameState GetNextState(string stateName)
         {
             // Ignores the state name and always goes to the high-score screen.
-            return new HighScoreState(((GameComponent)Component).Game);
+            return new HighScoreState(Component.Game);
         }
 
         private class GameOverComponent : DrawableGameComponent
@@ -126,7 +126,7 @@ namespace PuzzleGame
                         Int32 i = lastupdate.PGame.Board[x, y].Value;
                         if (i < 0)
                             continue;
-                        Vector2 loc = new Vector2(x, y) * (Single)texSize + Offset;
+                        Vector2 loc = new Vector2(x, y) * texSize + Offset;
                         // A cell value is used directly as the index into blocks, so non-negative
                         // values must be 0 or 1.
                         PuzzleGame.SpriteBatch.Draw(blocks[i], loc, Color.White);
@@ -138,13 +138,13 @@ namespace PuzzleGame
                             Int32 i = lastupdate.PGame.Piece[x, y].Value;
                             if (i < 0)
                                 continue;
-                            Vector2 loc = new Vector2(x + lastupdate.PGame.PieceLocation.X, y + lastupdate.PGame.PieceLocation.Y) * (Single)texSize + Offset;
+                            Vector2 loc = new Vector2(x + lastupdate.PGame.PieceLocation.X, y + lastupdate.PGame.PieceLocation.Y) * texSize + Offset;
                             PuzzleGame.SpriteBatch.Draw(blocks[i], loc, Color.White);
                         }
 
                 foreach(Point p in colls)
                 {
-                    Vector2 loc = new Vector2(p.X, p.Y) * (Single)texSize + Offset;
+                    Vector2 loc = new Vector2(p.X, p.Y) * texSize + Offset;
                     PuzzleGame.SpriteBatch.Draw(collblock, loc, Color.White);
                 }
 

@@ -96,8 +96,7 @@ namespace PuzzleGame
                     if ((localList = findRectangles(i, j)) != null) /* this will quicken processing by ignoring white spaces on the board, since they should only be matched once*/
                         list.AddRange(localList);
             }
-            Rectangle[] result = list.ToArray();
-            return result;
+            return list.ToArray();
         }
 
         /// <summary>

@@ -39,10 +39,8 @@ namespace PuzzleGame
                 chainCount = 4;
 
             int clrScore = 0;
-            foreach (Rectangle r in rects) {
-                float area = r.Width * r.Height;
-                clrScore += (int)(area * BaseClearScore) * chainCount;
-            }
+            foreach (Rectangle r in rects)
+                clrScore += r.Width * r.Height * BaseClearScore * chainCount;
 
             Score += clrScore;
         }

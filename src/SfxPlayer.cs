@@ -140,7 +140,6 @@ namespace PuzzleGame
             if (!MediaPlayer.GameHasControl)
                 return;
 
-            MediaState state = MediaPlayer.State;
             if (MediaPlayer.State == MediaState.Playing)
             {
                 // Queue[0].Name is the asset path, such as "sfx\Trip0Tam Oriel0Memories of Highs

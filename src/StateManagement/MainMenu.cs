@@ -27,8 +27,7 @@ namespace PuzzleGame.StateManagement
         public override GameState GetNextState(string stateName)
         {
             if (stateName.Equals("back")) {
-                TitleScreen ret = new TitleScreen(Component.Game);
-                return ret;
+                return new TitleScreen(Component.Game);
             }
 
             int stateIx = int.Parse(stateName);
