@@ -38,7 +38,7 @@ namespace PuzzleGame
         /// Chance that a background digit is drawn as 0; it starts at .5 and drifts back toward .5
         /// after each clear.
         /// </summary>
-        private float random = .5f;
+        private float zeroChance = .5f;
 
         public BinarySkin(Game game) : base(game, DefaultBoardOffset.X, DefaultBoardOffset.Y, FrameSize, FrameSize)
         {
@@ -92,10 +92,10 @@ namespace PuzzleGame
         }
         public override void RenderPiece(SpriteBatch spb, PBoard piece, Point pieceLoc)
         {
-            for (int x = 0; x < piece.Height; x++)
-                for (int y = 0; y < piece.Width; y++)
-                    if (piece[y, x].Value >= 0)
-                        DrawSquareAtLocation(spb, new Point(pieceLoc.X + y, pieceLoc.Y + x), piece[y, x].Value);
+            for (int y = 0; y < piece.Height; y++)
+                for (int x = 0; x < piece.Width; x++)
+                    if (piece[x, y].Value >= 0)
+                        DrawSquareAtLocation(spb, new Point(pieceLoc.X + x, pieceLoc.Y + y), piece[x, y].Value);
         }
 
         public override void RenderBlocks(SpriteBatch spb, PBoard board)
@@ -139,13 +139,13 @@ namespace PuzzleGame
 
             base.Update(gameTime);
 
-            // After a clear, the first cleared cell decides the tint: a non-zero value sets random
-            // to 0 (all ones), otherwise 1 (all zeros).
+            // After a clear, the first cleared cell decides the tint: a non-zero value sets
+            // zeroChance to 0 (all ones), otherwise 1 (all zeros).
             if (LastUpdate != null)
             {
                 var cleared = LastUpdate.Cleared;
                 if (cleared != null && cleared.Length > 0)
-                    this.random = LastUpdate.PGame.Board[cleared[0].X, cleared[0].Y].Value != 0 ? 0 : 1;
+                    this.zeroChance = LastUpdate.PGame.Board[cleared[0].X, cleared[0].Y].Value != 0 ? 0 : 1;
             }
         }
 
@@ -153,14 +153,14 @@ namespace PuzzleGame
         {
             for (int x = 0; x < bits.GetLength(0); x++)
                 for (int y = 0; y < bits.GetLength(1); y++)
-                    bits[x, y] = PuzzleGame.Random.NextDouble() >= random;
+                    bits[x, y] = PuzzleGame.Random.NextDouble() >= zeroChance;
 
             // Steps of .02 from 0 or 1 return to about .5 in roughly 25 bit ticks, about 2.5
             // seconds.
-            if (random > .5)
-                random -= .02f;
-            else if (random < .5)
-                random += .02f;
+            if (zeroChance > .5)
+                zeroChance -= .02f;
+            else if (zeroChance < .5)
+                zeroChance += .02f;
         }
     }
 }

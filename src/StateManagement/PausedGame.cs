@@ -14,8 +14,8 @@ namespace PuzzleGame.StateManagement
         /// </summary>
         private class PauseComponent : DrawableGameComponent
         {
-            private PauseEventHandler m;
-            public event PauseEventHandler PauseFinished { add { m += value; } remove { m -= value; } }
+            private PauseEventHandler pauseFinished;
+            public event PauseEventHandler PauseFinished { add { pauseFinished += value; } remove { pauseFinished -= value; } }
 
             private GamePadState state0, state1;
 
@@ -77,23 +77,22 @@ namespace PuzzleGame.StateManagement
                 //unpause check
                 if ((state0.Buttons.Start == ButtonState.Released && state1.Buttons.Start == ButtonState.Pressed)
                     || (state0.Buttons.B == ButtonState.Released && state1.Buttons.B == ButtonState.Pressed))
-                    m(this, new PauseEventArgs(StrOpts[0]));
+                    pauseFinished(this, new PauseEventArgs(StrOpts[0]));
                 else if (state0.Buttons.A == ButtonState.Released && state1.Buttons.A == ButtonState.Pressed)
-                    m(this, new PauseEventArgs(StrOpts[Selected]));
+                    pauseFinished(this, new PauseEventArgs(StrOpts[Selected]));
 
-                // Down uses upClock and up uses downClock; each clock limits how fast a held stick
-                // repeats the move.
-                if (checkMoveDown() && upClock.Check())
+                // Each clock limits how fast a held stick repeats its move.
+                if (checkMoveDown() && downClock.Check())
                 {
                     PuzzleGame.Player.PlaySound("menutick");
                     Selected++;
-                    upClock.Reset();
+                    downClock.Reset();
                 }
-                if (checkMoveUp() && downClock.Check())
+                if (checkMoveUp() && upClock.Check())
                 {
                     PuzzleGame.Player.PlaySound("menutick");
                     Selected--;
-                    downClock.Reset();
+                    upClock.Reset();
                 }
 
                 for (int i = 0; i < options.Length; i++)
@@ -140,7 +139,7 @@ namespace PuzzleGame.StateManagement
 
         private class PauseEventArgs : EventArgs
         {
-            private string n; public string SelectedOption { get { return n; } private set { n = value; } }
+            private string selectedOption; public string SelectedOption { get { return selectedOption; } private set { selectedOption = value; } }
             public PauseEventArgs(string selection)
             {
                 this.SelectedOption = selection;

@@ -103,9 +103,9 @@ namespace PuzzleGame.StateManagement
             base.Draw(gameTime);
         }
 
-        private bool pollController(PlayerIndex plIx)
+        private bool pollController(PlayerIndex player)
         {
-            GamePadState last = state1[ixPl(plIx)], cur = state0[ixPl(plIx)];
+            GamePadState last = state1[ixPl(player)], cur = state0[ixPl(player)];
             for (int i = 0; i < allowedButtons.Length; i++)
                 if (last.IsButtonDown(allowedButtons[i])
                     && cur.IsButtonUp(allowedButtons[i]))
@@ -113,9 +113,9 @@ namespace PuzzleGame.StateManagement
             return false;
         }
 
-        PlayerIndex plIx(int ixPl)
+        PlayerIndex plIx(int index)
         {
-            switch (ixPl)
+            switch (index)
             {
                 case 0:
                     return PlayerIndex.One;
@@ -130,9 +130,9 @@ namespace PuzzleGame.StateManagement
             return PlayerIndex.One;
         }
 
-        int ixPl(PlayerIndex plIx)
+        int ixPl(PlayerIndex player)
         {
-            switch(plIx)
+            switch(player)
             {
                 case PlayerIndex.One:
                     return 0;
