@@ -114,7 +114,7 @@ namespace PuzzleGame
                 for (int j = bounds.Top; j < bounds.Bottom; j++)
                 {
                     for (int k = 0; k < clearList.Length; k++)
-                        if (XNARectangleIntersect2(i, j, clearList[k]))
+                        if (rectangleContains(i, j, clearList[k]))
                         {
                             // Once a cell has matched any rectangle, the remaining rectangles are
                             // not checked for it.
@@ -254,7 +254,7 @@ namespace PuzzleGame
             return lst;
         }
 
-        private bool XNARectangleIntersect2(int x, int y, Rectangle bounds)
+        private bool rectangleContains(int x, int y, Rectangle bounds)
         {
             return x < bounds.X + bounds.Width && x >= bounds.X &&
                           y < bounds.Y + bounds.Height && y >= bounds.Y;

@@ -112,9 +112,9 @@ namespace PuzzleGame
                     board.ClearBlocks(lastClear, null);
                     // The level is measured before and after scoring, so a level-up fires only
                     // when a whole LevelUpScore boundary is crossed.
-                    int dif = scorer.Score / PGame.LevelUpScore;
+                    int oldLevel = scorer.Score / PGame.LevelUpScore;
                     scorer.ScoreCleared(lastClear, Multiplier);
-                    if(scorer.Score / PGame.LevelUpScore > dif)
+                    if(scorer.Score / PGame.LevelUpScore > oldLevel)
                     {
                         lvlUpClock.Reset();
 

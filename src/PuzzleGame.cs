@@ -53,7 +53,7 @@ namespace PuzzleGame
         Int32 mult = 1;
         Boolean mediaControl = true;
 
-        #region Initializarion
+        #region Initialization
         public PuzzleGame()
         {
             // Gamer services are registered first so that later code reading signed-in gamers and
@@ -174,9 +174,9 @@ namespace PuzzleGame
                 return;
 
             // Clamped alpha scaled to a byte, e.g. alpha 0.5 gives 127.
-            Color wut = new Color(Color.White, (Byte)(MathHelper.Clamp(alpha, 0f, 1f) * 255));
+            Color iconColor = new Color(Color.White, (Byte)(MathHelper.Clamp(alpha, 0f, 1f) * 255));
             SpriteBatch.Begin();
-            SpriteBatch.Draw(nostor, new Vector2(600, 20), wut);
+            SpriteBatch.Draw(nostor, new Vector2(600, 20), iconColor);
             SpriteBatch.End();
         }
 

@@ -20,18 +20,18 @@ namespace PuzzleGame
             }
             public void DrawNumber(SpriteBatch spb, Vector2 location, int value) {
                 int toDrawPos = 0;
-                Rectangle returnedSubRec, position;
+                Rectangle sourceRect, position;
                 // Digits are drawn right to left, ending at location.X. The do/while makes zero
                 // draw a single "0". With 25-pixel characters, the value 120 fills the 75 pixels
                 // to the left of location.
                 do {
-                    returnedSubRec = new Rectangle(
+                    sourceRect = new Rectangle(
                         value % 10 * (int)charSize.X, 0, (int)charSize.X, (int)charSize.Y);
                     position = new Rectangle(
                         (int)(location.X - ((toDrawPos + 1) * charSize.X)), (int)location.Y,
                         (int)charSize.X, (int)charSize.Y);
                     
-                    spb.Draw(font, position, returnedSubRec, Color.White);
+                    spb.Draw(font, position, sourceRect, Color.White);
                     value /= 10;
                     toDrawPos++;
                 } while (value > 0);

@@ -24,7 +24,7 @@ namespace PuzzleGame
         /// <summary>
         /// Single shared instance, created by InitSnapTrans; Snap is null until that runs.
         /// </summary>
-        private static SnapTransition t;
+        private static SnapTransition snap;
         public static void InitSnapTrans(Game game)
         {
             Snap = new SnapTransition(game);
@@ -38,8 +38,8 @@ namespace PuzzleGame
         }
         public static SnapTransition Snap
         {
-            get { return SnapTransition.t; }
-            private set { SnapTransition.t = value; }
+            get { return SnapTransition.snap; }
+            private set { SnapTransition.snap = value; }
         }
         private SnapTransition(Game game)
             : base(game)

@@ -27,7 +27,7 @@ namespace PuzzleGame.StateManagement
         #region HSDisplay
         private class HSDisplay : DrawableGameComponent
         {
-            EventHandler o; public event EventHandler Finished { add { o += value; } remove { o -= value; } }
+            EventHandler finished; public event EventHandler Finished { add { finished += value; } remove { finished -= value; } }
 
             private static SpriteFont font;
             private GamePadState state0, state1;
@@ -93,10 +93,10 @@ namespace PuzzleGame.StateManagement
                 state1 = state0;
                 state0 = GamePad.GetState(PGameInput.CurrentPlayer);
 
-                // o is called without a null check; HighScoreState's constructor subscribes before
-                // any update.
+                // finished is called without a null check; HighScoreState's constructor subscribes
+                // before any update.
                 if ((checkForPress(Buttons.Start) || checkForPress(Buttons.A) || checkForPress(Buttons.B)) && isUp)
-                    o(this, new EventArgs());
+                    finished(this, new EventArgs());
 
                 // B is not included, so a held B alone never arms isUp.
                 if (state0.IsButtonUp(Buttons.A) && state0.IsButtonUp(Buttons.Start))

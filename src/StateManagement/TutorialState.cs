@@ -52,7 +52,7 @@ namespace PuzzleGame.StateManagement
         private static Texture2D[] pgTex = new Texture2D[3];
 	#endregion 
 
-        EventHandler q; public event EventHandler Finished { add { q += value; } remove { q -= value; } }
+        EventHandler finished; public event EventHandler Finished { add { finished += value; } remove { finished -= value; } }
         private static Clock clock;
 
         #region Button states
@@ -142,14 +142,14 @@ namespace PuzzleGame.StateManagement
             }
 
             // Moving past the last page or before the first ends the tutorial, and return skips
-            // the rest of the update. q has no null check; TutorialState subscribes in its
+            // the rest of the update. finished has no null check; TutorialState subscribes in its
             // constructor.
             if (IsForwardPressed() && isUp)
             {
                 curScreen++;
                 if (curScreen >= screens.Length)
                 {
-                    q(this, new EventArgs());
+                    finished(this, new EventArgs());
                     return;
                 }
 
@@ -163,7 +163,7 @@ namespace PuzzleGame.StateManagement
                 curScreen--;
                 if (curScreen < 0)
                 {
-                    q(this, new EventArgs());
+                    finished(this, new EventArgs());
                     return;
                 }
 
